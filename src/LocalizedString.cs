@@ -1,0 +1,19 @@
+using System.Collections.Generic;
+
+namespace WpfTranslationLibrary
+{
+    public class LocalizedString
+    {
+        /// <summary>
+        /// UID defaults to "None" and Translations is never null on a new instance.
+        /// </summary>
+        public LocalizedString()
+        {
+            UID = "None";
+            Translations = new Dictionary<string, string>();
+        }
+        public string UID { get; set; }
+        public string Note { get; set; }
+        public Dictionary<string, string> Translations { get; set; }
+    }
+}
