@@ -66,8 +66,9 @@ namespace WpfTranslationLibrary.Tests
             var db = new TranslationDataAccess(NewDatabasePath(), true);
             db.SetString("greeting", "fr", "Bonjour", null);
 
-            Assert.Equal("Bonjour", db.GetString("greeting", "fr-CA").Translation);
-            Assert.Equal("fr", db.GetString("greeting", "fr-CA").Language);
+            TranslatedItem neutral = db.GetString("greeting", "fr-CA");
+            Assert.Equal("Bonjour", neutral.Translation);
+            Assert.Equal("fr", neutral.Language);
             Assert.Null(db.GetString("greeting", "de-DE"));
             Assert.Null(db.GetString("greeting", "de"));
             Assert.Null(db.GetString("unknown", "fr"));

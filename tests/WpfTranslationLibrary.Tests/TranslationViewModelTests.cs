@@ -8,12 +8,11 @@ namespace WpfTranslationLibrary.Tests
     // TranslationViewModel's state is static: every test that touches it stays in this class.
     public class TranslationViewModelTests
     {
-        private readonly TranslationDataAccess db;
         private readonly TranslationViewModel viewModel;
 
         public TranslationViewModelTests()
         {
-            db = new TranslationDataAccess(TranslationDataAccessTests.NewDatabasePath(), true);
+            var db = new TranslationDataAccess(TranslationDataAccessTests.NewDatabasePath(), true);
             db.PopulateTable(new[]
             {
                 TranslationDataAccessTests.Localized("greeting", "a note", "en-US", "Hello {0}", "fr-FR", "Bonjour {0}"),
