@@ -23,9 +23,9 @@ namespace WpfTranslationLibrary
     {
         public object Convert(object[] values, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            // Only an object[] target receives the values; any other target type gets DoNothing,
-            // so the bound property keeps its current value.
-            if (targetType == typeof(object[]))
+            // Any target that can hold an object[] (object, object[], ...) receives the values; any
+            // other target type gets DoNothing, so the bound property keeps its current value.
+            if (targetType.IsAssignableFrom(typeof(object[])))
             {
                 // ToArray returns a fresh array, so the caller never holds the array the binding
                 // engine passed in.

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 
 namespace WpfTranslationLibrary
@@ -10,7 +11,8 @@ namespace WpfTranslationLibrary
         public LocalizedString()
         {
             UID = "None";
-            Translations = new Dictionary<string, string>();
+            // Language codes ignore case, as the table's column names do.
+            Translations = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
         }
         public string UID { get; set; }
         public string Note { get; set; }

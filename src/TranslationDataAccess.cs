@@ -117,16 +117,18 @@ namespace WpfTranslationLibrary
                     // returns null.
                     cmd.Parameters.AddWithValue("@uid", (object)id ?? DBNull.Value);
 
-                    SqliteDataReader reader = cmd.ExecuteReader();
-                    if (reader.Read())
+                    using (SqliteDataReader reader = cmd.ExecuteReader())
                     {
-                        string translation = reader.IsDBNull(0) ? null : reader.GetString(0);
-                        string English = reader.IsDBNull(1) ? null : reader.GetString(1);
-                        // A missing note becomes an empty string, while missing translations stay
-                        // null.
-                        string note = reader.IsDBNull(2) ? String.Empty : reader.GetString(2);
+                        if (reader.Read())
+                        {
+                            string translation = reader.IsDBNull(0) ? null : reader.GetString(0);
+                            string English = reader.IsDBNull(1) ? null : reader.GetString(1);
+                            // A missing note becomes an empty string, while missing translations stay
+                            // null.
+                            string note = reader.IsDBNull(2) ? String.Empty : reader.GetString(2);
 
-                        translatedItem = new TranslatedItem() { Id = id, Language = lang, Translation = translation, English = English, Note = note };
+                            translatedItem = new TranslatedItem() { Id = id, Language = lang, Translation = translation, English = English, Note = note };
+                        }
                     }
                 }
             }
@@ -180,28 +182,31 @@ namespace WpfTranslationLibrary
                 var cmd = connection.CreateCommand();
                 // ROWID order returns rows in insertion order.
                 cmd.CommandText = "SELECT * FROM Translations ORDER BY ROWID";
-                SqliteDataReader query = cmd.ExecuteReader();
-                while (query.Read())
+                using (cmd)
+                using (SqliteDataReader query = cmd.ExecuteReader())
                 {
-                    LocalizedString localizedString = new LocalizedString();
-                    localizedString.UID = query.GetString(query.GetOrdinal("UID"));
-
-                    // The note field is NULL by default
-                    int ordinal = query.GetOrdinal("Note");
-                    localizedString.Note = query.IsDBNull(ordinal) ? null : query.GetString(ordinal);
-
-                    // Add each supported language
-                    foreach (string key in CultureOptions)
+                    while (query.Read())
                     {
-                        // Every CultureOptions entry came from table_info, so GetOrdinal finds a
-                        // matching column.
-                        ordinal = query.GetOrdinal(key);
+                        LocalizedString localizedString = new LocalizedString();
+                        localizedString.UID = query.GetString(query.GetOrdinal("UID"));
 
-                        // The column data is NULL by default
-                        string translation = (query.IsDBNull(ordinal)) ? null : query.GetString(ordinal);
-                        localizedString.Translations.Add(key, translation);
+                        // The note field is NULL by default
+                        int ordinal = query.GetOrdinal("Note");
+                        localizedString.Note = query.IsDBNull(ordinal) ? null : query.GetString(ordinal);
+
+                        // Add each supported language
+                        foreach (string key in CultureOptions)
+                        {
+                            // Every CultureOptions entry came from table_info, so GetOrdinal finds a
+                            // matching column.
+                            ordinal = query.GetOrdinal(key);
+
+                            // The column data is NULL by default
+                            string translation = (query.IsDBNull(ordinal)) ? null : query.GetString(ordinal);
+                            localizedString.Translations.Add(key, translation);
+                        }
+                        localizedStrings.Add(localizedString);
                     }
-                    localizedStrings.Add(localizedString);
                 }
 
                 return localizedStrings;
@@ -225,8 +230,8 @@ namespace WpfTranslationLibrary
                 // Escape the language column name
                 string langEscaped = EscapeForSqlQuery(lang);
 
-                // If the language is not already configured, add a new column to the table
-                if (!CultureOptions.Contains(lang))
+                // If the table has no column of that name, add a new column to the table
+                if (!columnNames.Contains(lang))
                 {
                     cmd.CommandText = "ALTER TABLE Translations ADD " + langEscaped + " TEXT DEFAULT NULL;";
                     cmd.ExecuteNonQuery();
@@ -268,8 +273,8 @@ namespace WpfTranslationLibrary
                 // language currently in CultureOptions.
                 foreach (KeyValuePair<string, string> translation in localized.Translations)
                 {
-                    // If this language option doesn't already exist, create it
-                    if (!CultureOptions.Contains(translation.Key))
+                    // If this language column doesn't already exist, create it
+                    if (!columnNames.Contains(translation.Key))
                     {
                         var alterCmd = connection.CreateCommand();
                         alterCmd.CommandText = "ALTER TABLE Translations ADD " + EscapeForSqlQuery(translation.Key) + " TEXT DEFAULT NULL;";
@@ -372,6 +377,11 @@ namespace WpfTranslationLibrary
         public List<string> CultureOptions { get; private set; }
 
         /// <summary>
+        /// Every column of the table, languages or not; like SQLite, it ignores case.
+        /// </summary>
+        private readonly HashSet<string> columnNames = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+
+        /// <summary>
         /// Updates list of existing language codes in the DB that have a matching CultureInfo.
         /// </summary>
         private void RefreshCultureOptions()
@@ -387,15 +397,18 @@ namespace WpfTranslationLibrary
             var cmd = connection.CreateCommand();
             cmd.CommandText = "PRAGMA table_info(Translations);";
 
-            SqliteDataReader query = cmd.ExecuteReader();
-            while (query.Read())
+            using (SqliteDataReader query = cmd.ExecuteReader())
             {
-                // Copy the possible language options into this list of Strings
-                // Available options are limited to those with with a matching CultureInfo
-                string text = query["name"].ToString();
-                if (names.Contains(text))
+                while (query.Read())
                 {
-                    list.Add(text);
+                    // Copy the possible language options into this list of Strings
+                    // Available options are limited to those with with a matching CultureInfo
+                    string text = query["name"].ToString();
+                    columnNames.Add(text);
+                    if (names.Contains(text))
+                    {
+                        list.Add(text);
+                    }
                 }
             }
             CultureOptions = list;

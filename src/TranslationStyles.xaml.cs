@@ -175,6 +175,14 @@ namespace WpfTranslationLibrary
             OnUidMemberPathChanged(sender, e);
         }
 
+        private void ComboBox_Unloaded(object sender, RoutedEventArgs e)
+        {
+            // Removes what ComboBox_Loaded added, so an unloaded combo box is not kept referenced
+            // and a reload does not add the handler twice.
+            var comboBoxItemsTemplateSelectorDescriptor = DependencyPropertyDescriptor.FromProperty(ComboBox.UidMemberPathProperty, typeof(System.Windows.Controls.ComboBox));
+            comboBoxItemsTemplateSelectorDescriptor.RemoveValueChanged(sender, OnUidMemberPathChanged);
+        }
+
         private void OnUidMemberPathChanged(object sender, EventArgs e)
         {
             var comboBox = sender as System.Windows.Controls.ComboBox;

@@ -42,6 +42,8 @@ namespace WpfTranslationLibrary.Tests
             var opened = new TranslationDataAccess();
             Assert.True(opened.IsConnected);
             Assert.Equal("text", opened.GetString("id", "en-US").Translation);
+            // The lookup holds no lock on the file, so the other connection can still write.
+            Assert.True(created.SetString("id", "en-US", "changed", null));
         }
 
         [Fact]
@@ -58,6 +60,10 @@ namespace WpfTranslationLibrary.Tests
             Assert.Equal("Hello", item.English);
             Assert.Equal("informal", item.Note);
             Assert.Single(db.GetAllStrings());
+
+            // Column names ignore case: "fr-fr" is the fr-FR column.
+            Assert.True(db.SetString("greeting", "fr-fr", "Coucou", null));
+            Assert.Equal("Coucou", db.GetString("greeting", "fr-FR").Translation);
         }
 
         [Fact]
@@ -97,7 +103,7 @@ namespace WpfTranslationLibrary.Tests
             db.PopulateTable(new[]
             {
                 Localized("ok", null, "en-US", "Okay", "de-DE", "Gut"),
-                Localized("cancel", null, "en-US", "Cancel"),
+                Localized("cancel", null, "en-US", "Cancel", "fr-fr", "Annuler"),
             }, "Main.xaml");
 
             Assert.Equal(new[] { "en-US", "fr-FR", "de-DE" }, db.CultureOptions);
@@ -106,6 +112,7 @@ namespace WpfTranslationLibrary.Tests
             Assert.Equal(new Dictionary<string, string> { { "en-US", "Okay" }, { "fr-FR", null }, { "de-DE", "Gut" } }, all[0].Translations);
             Assert.Null(all[0].Note);
             Assert.Equal("Cancel", all[1].Translations["en-US"]);
+            Assert.Equal("Annuler", all[1].Translations["fr-FR"]);
         }
     }
 }
