@@ -122,12 +122,12 @@ namespace WpfTranslationLibrary
                         if (reader.Read())
                         {
                             string translation = reader.IsDBNull(0) ? null : reader.GetString(0);
-                            string English = reader.IsDBNull(1) ? null : reader.GetString(1);
+                            string english = reader.IsDBNull(1) ? null : reader.GetString(1);
                             // A missing note becomes an empty string, while missing translations stay
                             // null.
                             string note = reader.IsDBNull(2) ? String.Empty : reader.GetString(2);
 
-                            translatedItem = new TranslatedItem() { Id = id, Language = lang, Translation = translation, English = English, Note = note };
+                            translatedItem = new TranslatedItem() { Id = id, Language = lang, Translation = translation, English = english, Note = note };
                         }
                     }
                 }
@@ -390,8 +390,8 @@ namespace WpfTranslationLibrary
 
             // Only column names that match a culture name count as languages. This leaves out UID,
             // Note and SourceFile.
-            List<string> names = GetSystemCultureNames();
-            List<string> list = new List<string>();
+            List<string> cultureNames = GetSystemCultureNames();
+            List<string> languages = new List<string>();
 
             // Get schema information as output of PRAGMA, rows where name = the language code
             var cmd = connection.CreateCommand();
@@ -403,15 +403,15 @@ namespace WpfTranslationLibrary
                 {
                     // Copy the possible language options into this list of Strings
                     // Available options are limited to those with with a matching CultureInfo
-                    string text = query["name"].ToString();
-                    columnNames.Add(text);
-                    if (names.Contains(text))
+                    string columnName = query["name"].ToString();
+                    columnNames.Add(columnName);
+                    if (cultureNames.Contains(columnName))
                     {
-                        list.Add(text);
+                        languages.Add(columnName);
                     }
                 }
             }
-            CultureOptions = list;
+            CultureOptions = languages;
         }
 
         /// <summary>
