@@ -18,7 +18,7 @@ namespace WpfTranslationLibrary
 
         private static string currentLanguage;
 
-        private static TranslationViewModel.LanguageMode currentLanguageMode;
+        private static LanguageMode currentLanguageMode;
 
         private static bool applyLanguageToCurrentUICulture;
 
@@ -51,26 +51,26 @@ namespace WpfTranslationLibrary
             // The native language is the UI culture of the thread that first touches this type.
             nativeCultureString = Thread.CurrentThread.CurrentUICulture.Name;
             currentLanguage = nativeCultureString;
-            string text = ConfigurationManager.AppSettings["ApplyLanguageToCurrentUICulture"];
-            if (!string.IsNullOrEmpty(text))
+            string setting = ConfigurationManager.AppSettings["ApplyLanguageToCurrentUICulture"];
+            if (!string.IsNullOrEmpty(setting))
             {
                 // A value that fails to parse leaves the flag false.
-                bool.TryParse(text, out applyLanguageToCurrentUICulture);
+                bool.TryParse(setting, out applyLanguageToCurrentUICulture);
             }
-            text = ConfigurationManager.AppSettings["ApplyLanguageToCurrentCulture"];
-            if (!string.IsNullOrEmpty(text))
+            setting = ConfigurationManager.AppSettings["ApplyLanguageToCurrentCulture"];
+            if (!string.IsNullOrEmpty(setting))
             {
-                bool.TryParse(text, out applyLanguageToCurrentCulture);
+                bool.TryParse(setting, out applyLanguageToCurrentCulture);
             }
-            text = ConfigurationManager.AppSettings["EditTranslationsInApp"];
-            if (!string.IsNullOrEmpty(text))
+            setting = ConfigurationManager.AppSettings["EditTranslationsInApp"];
+            if (!string.IsNullOrEmpty(setting))
             {
-                bool.TryParse(text, out editTranslationsEnabled);
+                bool.TryParse(setting, out editTranslationsEnabled);
             }
-            text = ConfigurationManager.AppSettings["EnableTranslationHotkeys"];
-            if (!string.IsNullOrEmpty(text))
+            setting = ConfigurationManager.AppSettings["EnableTranslationHotkeys"];
+            if (!string.IsNullOrEmpty(setting))
             {
-                bool.TryParse(text, out hotKeysEnabled);
+                bool.TryParse(setting, out hotKeysEnabled);
             }
         }
 
@@ -267,25 +267,25 @@ namespace WpfTranslationLibrary
             {
                 language = currentLanguage;
             }
-            TranslatedItem translation2 = DataAccess.GetString(uid, language);
-            if (translation2 != null)
+            TranslatedItem translatedItem = DataAccess.GetString(uid, language);
+            if (translatedItem != null)
             {
-                note = translation2.Note;
+                note = translatedItem.Note;
                 if (enFallback)
                 {
-                    if (!string.IsNullOrEmpty(translation2.Translation))
+                    if (!string.IsNullOrEmpty(translatedItem.Translation))
                     {
-                        translation = translation2.Translation;
+                        translation = translatedItem.Translation;
                     }
-                    else if (!string.IsNullOrEmpty(translation2.English))
+                    else if (!string.IsNullOrEmpty(translatedItem.English))
                     {
-                        translation = translation2.English;
+                        translation = translatedItem.English;
                     }
                 }
                 else
                 {
                     // Without fallback, the result may be null or empty.
-                    translation = translation2.Translation;
+                    translation = translatedItem.Translation;
                 }
             }
             else if (!enFallback)
