@@ -76,8 +76,7 @@ namespace WpfTranslationLibrary
 
                 if (state.HasFlag(KeyStates.Down))
                 {
-                    FrameworkElement frameworkElement;
-                    frameworkElement = sender as FrameworkElement;
+                    FrameworkElement frameworkElement = sender as FrameworkElement;
                     if (frameworkElement != null)
                     {
                         // For items controls, the edit targets the item under the pointer; only
@@ -86,9 +85,9 @@ namespace WpfTranslationLibrary
                         if (control != null)
                         {
                             HitTestResult hit = null;
-                            foreach (object obj in control.Items)
+                            foreach (object item in control.Items)
                             {
-                                System.Windows.UIElement uiObj = obj as System.Windows.UIElement;
+                                System.Windows.UIElement uiObj = item as System.Windows.UIElement;
                                 if (uiObj != null)
                                 {
                                     Point point = e.GetPosition(uiObj);
@@ -152,10 +151,10 @@ namespace WpfTranslationLibrary
                 NewValue = stringValue
             };
 
-            EditTranslationDialog d = new EditTranslationDialog();
-            d.DataContext = objectToEdit;
+            EditTranslationDialog dialog = new EditTranslationDialog();
+            dialog.DataContext = objectToEdit;
             // ShowDialog returns nullable bool; Value throws if the result is null.
-            if (d.ShowDialog().Value)
+            if (dialog.ShowDialog().Value)
             {
                 this.TranslationViewModel.SetString(objectToEdit.Uid, objectToEdit.Language, objectToEdit.NewValue, objectToEdit.Note);
                 // Refresh after saving so that visible screens show the new text.
@@ -169,8 +168,8 @@ namespace WpfTranslationLibrary
         {
             // DependencyPropertyDescriptor lets the handler react to later changes of the attached
             // path, not just its value at load time.
-            var comboBoxItemsTemplateSelectorDescriptor = DependencyPropertyDescriptor.FromProperty(ComboBox.UidMemberPathProperty, typeof(System.Windows.Controls.ComboBox));
-            comboBoxItemsTemplateSelectorDescriptor.AddValueChanged(sender, OnUidMemberPathChanged);
+            var uidMemberPathDescriptor = DependencyPropertyDescriptor.FromProperty(ComboBox.UidMemberPathProperty, typeof(System.Windows.Controls.ComboBox));
+            uidMemberPathDescriptor.AddValueChanged(sender, OnUidMemberPathChanged);
             // Applied once right away because AddValueChanged fires only on later changes.
             OnUidMemberPathChanged(sender, e);
         }
@@ -179,8 +178,8 @@ namespace WpfTranslationLibrary
         {
             // Removes what ComboBox_Loaded added, so an unloaded combo box is not kept referenced
             // and a reload does not add the handler twice.
-            var comboBoxItemsTemplateSelectorDescriptor = DependencyPropertyDescriptor.FromProperty(ComboBox.UidMemberPathProperty, typeof(System.Windows.Controls.ComboBox));
-            comboBoxItemsTemplateSelectorDescriptor.RemoveValueChanged(sender, OnUidMemberPathChanged);
+            var uidMemberPathDescriptor = DependencyPropertyDescriptor.FromProperty(ComboBox.UidMemberPathProperty, typeof(System.Windows.Controls.ComboBox));
+            uidMemberPathDescriptor.RemoveValueChanged(sender, OnUidMemberPathChanged);
         }
 
         private void OnUidMemberPathChanged(object sender, EventArgs e)
