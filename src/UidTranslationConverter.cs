@@ -32,10 +32,10 @@ namespace WpfTranslationLibrary
 
             if (values.Length >= 3)
             {
-                object[] obj = values[2] as object[];
-                if (obj != null)
+                object[] formatArgs = values[2] as object[];
+                if (formatArgs != null)
                 {
-                    args = obj;
+                    args = formatArgs;
                 }
             }
 
